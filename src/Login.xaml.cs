@@ -49,6 +49,9 @@ public partial class Login : Window
             // leaves the remembered values as they were.
             if (await LoginTask(username, password))
             {
+                // Created before the Remember-me block rewrites the settings, so that Repository
+                // reads the typed credentials.
+                MainWindow mainWindow = new MainWindow();
                 if (RememberMeCheckBox.IsChecked == true)
                 {
                     Properties.Settings.Default.username = username;
@@ -66,7 +69,6 @@ public partial class Login : Window
 
                 // The main window is shown before this one closes so the application still has an
                 // open window.
-                MainWindow mainWindow = new MainWindow();
                 mainWindow.Show();
                 Close();
             }
@@ -165,9 +167,9 @@ public partial class Login : Window
             };
             // Create an HttpClient
             using HttpClient client = new HttpClient(handler);
-            client.BaseAddress = new Uri("https://members.example/");
+            client.BaseAddress = new Uri(Properties.Settings.Default.server);
             // Send POST request
-            HttpResponseMessage response = await client.PostAsync("https://members.example/login.php", content);
+            HttpResponseMessage response = await client.PostAsync(Properties.Settings.Default.login_end_point, content);
             string responseBody = await response.Content.ReadAsStringAsync();
 
             // Only a success status code counts as a valid login; the response body is read but

@@ -175,8 +175,6 @@ public partial class MainWindow : Window
 
     private void SelectAllCheckBox_Click(object sender, RoutedEventArgs e)
     {
-        // Only IsSelected is changed here, so selectedMembers is not updated and the bulk buttons
-        // stay hidden.
         bool isChecked = (sender as CheckBox).IsChecked == true;
         foreach (var item in membersDataGrid.Items)
         {
@@ -184,8 +182,13 @@ public partial class MainWindow : Window
             if (member != null)
             {
                 member.IsSelected = isChecked;
+                selectedMembers.Remove(member);
+                if (isChecked)
+                    selectedMembers.Add(member);
             }
         }
+        // The header box holds no member, so this only shows the bulk buttons.
+        MemberCheckBox_Click(sender, e);
     }
 
     /// <summary>

@@ -87,7 +87,7 @@ namespace Registry_Management
             btnSave.Visibility = Visibility.Visible;
         }
 
-        private void SaveButton_Click(object sender, RoutedEventArgs e)
+        private async void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             this.Cursor = Cursors.Wait;
 
@@ -112,9 +112,7 @@ namespace Registry_Management
                 Status = chkIsActive.IsChecked == true ? "Ενεργός" : "Ανένεργος"
             };
 
-            // The update call is not awaited, so the reload below may start before the change is
-            // stored.
-            repository.UpdateMember(memberToBeUpdated);
+            await repository.UpdateMember(memberToBeUpdated);
 
             btnSave.Visibility = Visibility.Collapsed;
 

@@ -18,7 +18,6 @@ namespace Registry_Management.Utils
         /// </summary>
         public void Export(List<Member> members, List<string> printParameters)
         {
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             using (var package = new ExcelPackage())
             {
                 var worksheet = package.Workbook.Worksheets.Add("Μέλη");

@@ -15,7 +15,6 @@ namespace Registry_Management.Utils
         {
             List<Member> members = [];
 
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
 
             using (var package = new ExcelPackage(new FileInfo(filePath)))
             {
