@@ -125,7 +125,7 @@ bool IsAuthorized(string header)
     }
 }
 
-IResult Listed<T>(IEnumerable<T> items) => Results.Json(items.ToList(), new JsonSerializerOptions());
+IResult Listed<T>(IEnumerable<T> items) => Results.Json(items.ToList(), options);
 
 IEnumerable<Member> Chosen(string memberNumbers)
 {
