@@ -47,16 +47,17 @@ namespace Registry_Management
                 this.DragMove();
         }
         /// <summary>
-        /// Rebuilds ItemsSource from the full list on each change; companies must be loaded first
-        /// or Where throws on null.
+        /// Rebuilds ItemsSource from the full list on each change; until companies is loaded it
+        /// does nothing.
         /// </summary>
         private void cmbCompany_TextChanged(object sender, EventArgs e)
         {
+            if (companies == null) return;
             var searchText = cmbCompany.Text.ToLower();
             var filteredItems = companies.Where(item => item.ToLower().Contains(searchText)).ToList();
             cmbCompany.ItemsSource = filteredItems;
         }
-        private void SubmitButton_Click(object sender, RoutedEventArgs e)
+        private async void SubmitButton_Click(object sender, RoutedEventArgs e)
         {
             this.Cursor = Cursors.Wait;
             Member newMember = new Member
@@ -76,18 +77,17 @@ namespace Registry_Management
                 Status = chkIsActive.IsChecked == true ? "Ενεργός" : "Ανένεργος",
                 Notes = txtNotes.Text
             };
-            // Not awaited: the fields are cleared and the cursor reset before the server answers,
-            // so the wait cursor lasts only as long as the form is built.
-            apiCall(newMember);
-            ClearInputFields();
+            // Awaited, so the wait cursor lasts until the server answers; the fields are cleared
+            // only after a successful insert.
+            await apiCall(newMember);
             this.Cursor = Cursors.Arrow;
 
         }
 
 
         /// <summary>
-        /// Any failure, including a reply without "status", is caught and shown to no one; a status
-        /// other than "success" or "error" also gives no message.
+        /// Any failure, including a reply that is not JSON or has no "status", is caught and shown as
+        /// an error; a status other than "success" or "error" gives no message.
         /// </summary>
         private async Task apiCall(Member newMember) { 
          
@@ -100,6 +100,7 @@ namespace Registry_Management
                 if (responseStatus.Equals("success"))
                 {
                     MessageBox.Show("Επιτυχημένη εισαγωγή μέλους", "Success");
+                    ClearInputFields();
                 
 
                     // Reloads the list that matches the tab open in the parent window so the new
@@ -128,6 +129,7 @@ namespace Registry_Management
             }
             catch (Exception ex)
             {
+                MessageBox.Show("Υπήρξε κάποιο σφάλμα.", "Υπήρξε πρόβλημα κατά την εισαγωγή.");
             }
           
 

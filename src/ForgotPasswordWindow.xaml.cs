@@ -18,7 +18,7 @@ namespace Registry_Management
         {
             InitializeComponent();
         }
-        private void ResetPasswordButton_Click(object sender, RoutedEventArgs e)
+        private async void ResetPasswordButton_Click(object sender, RoutedEventArgs e)
         {
             string email = EmailAddressTextBox.Text;
             if (string.IsNullOrWhiteSpace(email))
@@ -26,10 +26,9 @@ namespace Registry_Management
                 MessageBox.Show("Παρακαλώ εισάγετε το email σας για την επαναφορά του κωδικού.");
                 return;
             }
-            // Not awaited and its result unchecked, so the message below is shown whatever the
-            // server answers.
-            _repository.SendEmailForNewPassword(email);
-            MessageBox.Show($"Ένα email έχει αποσταλεί στη διεύθυνση {email} με οδηγίες για την επαναφορά του κωδικού.");
+            // The repository shows its own message on failure, so this one is shown only on success.
+            if (await _repository.SendEmailForNewPassword(email))
+                MessageBox.Show($"Ένα email έχει αποσταλεί στη διεύθυνση {email} με οδηγίες για την επαναφορά του κωδικού.");
         }
         private void UIElement_OnMouseDown(object sender, MouseButtonEventArgs e)
         {

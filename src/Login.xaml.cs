@@ -139,8 +139,8 @@ public partial class Login : Window
     }
 
     /// <summary>
-    /// Returns false without throwing on no connection, a non-success status or any exception;
-    /// callers cannot tell these cases apart.
+    /// Returns false on no connection or a non-success status; a request that fails throws to the
+    /// caller, which shows it as an error rather than as a wrong password.
     /// </summary>
     public async Task<bool> LoginTask(string username, string password)
     {
@@ -185,7 +185,7 @@ public partial class Login : Window
         }
         catch (Exception)
         {
-            return false;
+            throw;
         }
     }
 

@@ -47,12 +47,14 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// Replaces the grid source and count together; both reflect only the list passed in.
+    /// Replaces the grid source, count and checked members together; all reflect only the list
+    /// passed in.
     /// </summary>
     public void OnMembersLoaded(List<Member> allMembers)
     {
         membersDataGrid.ItemsSource = allMembers;
         CountTB.Text = $"{allMembers.Count} Μέλη";
+        selectedMembers = allMembers.Where(m => m.IsSelected).ToList();
     }
 
     private void btnAddMember_Click(object sender, RoutedEventArgs e)

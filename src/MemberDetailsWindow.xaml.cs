@@ -112,9 +112,9 @@ namespace Registry_Management
                 Status = chkIsActive.IsChecked == true ? "Ενεργός" : "Ανένεργος"
             };
 
-            await repository.UpdateMember(memberToBeUpdated);
-
-            btnSave.Visibility = Visibility.Collapsed;
+            // A failed update has shown its message; Save stays so the change can be sent again.
+            if (await repository.UpdateMember(memberToBeUpdated))
+                btnSave.Visibility = Visibility.Collapsed;
 
             // Reloads the list for the tab the parent has selected; an unknown tab falls back to
             // all members.
