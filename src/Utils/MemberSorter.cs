@@ -1,11 +1,9 @@
-using Registry_Managment.Utils;
 using Registry_Management.Models;
 using System;
 using System.Collections.Generic;
 
-namespace Registry_Managment.Utils
+namespace Registry_Management.Utils
 {
-    // MemberSorter.cs
     public class MemberSorter {
         /// <summary>
         /// Sorts in place with a culture-sensitive, case-sensitive comparison; null last names sort
