@@ -37,7 +37,7 @@ namespace Registry_Management
 
             if (chkPrintMobile.IsChecked == true) selectedFields.Add("Mobile");
             if (chkPrintTel.IsChecked == true) selectedFields.Add("Telephone");
-            if (chkPrintCourier.IsChecked == true) selectedFields.Add("Company");
+            if (chkPrintCompany.IsChecked == true) selectedFields.Add("Company");
             if (chkPrintEmail.IsChecked == true) selectedFields.Add("Email");
             if (chkPrintIsActive.IsChecked == true) selectedFields.Add("Status");
 

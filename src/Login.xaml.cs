@@ -178,7 +178,7 @@ public partial class Login : Window
             {
                 // Credentials are handed to Repository here, before the main window creates
                 // anything that relies on them.
-                Repository.setEnviromentVariables(username, password);
+                Repository.SetCredentials(username, password);
                 return true;
             }
             return false;

@@ -171,7 +171,7 @@ public partial class MainWindow : Window
 
     private async Task LoadMembersBySearchAsync(string searchText)
     {
-        var members = await mainController.MemberSeatch_OnClick(searchText);
+        var members = await mainController.MemberSearch_OnClick(searchText);
         OnMembersLoaded(members);
     }
 
@@ -222,10 +222,10 @@ public partial class MainWindow : Window
         if (selectedMembers.Count >= 2)
         {
             newStatusComboBox.Visibility = Visibility.Visible;
-            UpdateMutlipleMembers.Visibility = Visibility.Visible;
+            UpdateMultipleMembers.Visibility = Visibility.Visible;
             UpdateSelectedMembersTelephoneCountryCode.Visibility = Visibility.Visible;
             ExportSelectedMemberToExcelButton.Visibility = Visibility.Visible;
-            UpdateMutlipleMembers.Visibility = Visibility.Visible;
+            UpdateMultipleMembers.Visibility = Visibility.Visible;
         }
     }
 
@@ -283,7 +283,7 @@ public partial class MainWindow : Window
     /// Applies the status chosen in the combo box to the checked members after a Yes confirmation,
     /// then reloads the list for the current tab.
     /// </summary>
-    private async void UpdateMutlipleMembers_OnClick(object sender, RoutedEventArgs e)
+    private async void UpdateMultipleMembers_OnClick(object sender, RoutedEventArgs e)
     {
         try
         {
@@ -564,6 +564,6 @@ public partial class MainWindow : Window
 
     private void UserManual_OnClick(object sender, RoutedEventArgs e)
     {
-        mainController.UseManual_OnClick();
+        mainController.UserManual_OnClick();
     }
 }

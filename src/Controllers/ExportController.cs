@@ -100,11 +100,11 @@ namespace Registry_Management.Controllers
                     {
                         // Members with no company appear under the "Άλλα" group as the "(κενό)"
                         // branch, so they pass only when that group or that branch is selected.
-                        const string otheri = "Άλλα";
+                        const string otherGroup = "Άλλα";
                         const string nullBranch = "(κενό)";
 
-                        if (companiesAll.Contains(otheri)) return true;
-                        return branchesByCompany.TryGetValue(otheri, out var sbNull) && sbNull.Contains(nullBranch);
+                        if (companiesAll.Contains(otherGroup)) return true;
+                        return branchesByCompany.TryGetValue(otherGroup, out var otherBranches) && otherBranches.Contains(nullBranch);
                     }
 
                     var mr = rx.Match(companyField);

@@ -21,7 +21,7 @@ namespace Registry_Management.Controllers
         /// Returns the repository's result for updating from the file; exceptions from the
         /// repository are not caught here.
         /// </summary>
-        public async Task<bool> UpdateMemembers(List<Member> importedMembers)
+        public async Task<bool> UpdateMembers(List<Member> importedMembers)
         {
             
             return await repository.UpdateMembersFromFile(importedMembers);

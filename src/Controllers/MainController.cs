@@ -60,7 +60,7 @@ namespace Registry_Management.Controllers
             }
         }
 
-        public async Task<List<Member>> MemberSeatch_OnClick(string searchText)
+        public async Task<List<Member>> MemberSearch_OnClick(string searchText)
         {
             return await Repository.Instance.SearchMembersAsync(searchText);
         }
@@ -242,7 +242,7 @@ namespace Registry_Management.Controllers
         /// <summary>
         /// UseShellExecute is needed on .NET Core and later to open a URL in the default browser.
         /// </summary>
-        public void UseManual_OnClick()
+        public void UserManual_OnClick()
         {
             try
             {

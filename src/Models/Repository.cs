@@ -42,7 +42,7 @@ namespace Registry_Management.Models
             _endpoint = Settings.Default.endpoint;
             _resetPasswordEndpoint = Settings.Default.reset_password_endpoint;
             // Credentials are read once, here, and the client is kept for the life of the
-            // singleton, so a later setEnviromentVariables call does not change the Authorization
+            // singleton, so a later SetCredentials call does not change the Authorization
             // header of an instance that already exists.
             _httpClient = CreateHttpClientWithBasicAuth(); // Initialize the HttpClient when the repository instance is created
             _connectivityChecker = new NetworkConnectivityChecker();
@@ -446,7 +446,7 @@ namespace Registry_Management.Models
         /// Changes only the in-memory setting values, without saving them. The HttpClient reads
         /// them when it is first created, so this must run before Instance is first used.
         /// </summary>
-        public static void setEnviromentVariables(string user, string password)
+        public static void SetCredentials(string user, string password)
         {
             Settings.Default.username = user;
             Settings.Default.password = password;

@@ -33,7 +33,7 @@ namespace Registry_Management.Views
         private async void UpdateButton_Click(object sender, RoutedEventArgs e)
         {
             // On a false result nothing is shown and the window stays open.
-            bool result = await controller.UpdateMemembers(importedMembers);
+            bool result = await controller.UpdateMembers(importedMembers);
 
             if (result)
             {
