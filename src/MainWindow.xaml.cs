@@ -434,9 +434,9 @@ public partial class MainWindow : Window
         UpdateButtonAppearance(InactiveButton);
     }
 
-    private void AddFromCSVButton_OnClick(object sender, RoutedEventArgs e)
+    private void AddFromExcelButton_OnClick(object sender, RoutedEventArgs e)
     {
-        mainController.AddFromCSVButton_OnClick();
+        mainController.AddFromExcelButton_OnClick();
     }
 
     /// <summary>
@@ -514,9 +514,9 @@ public partial class MainWindow : Window
         }
     }
 
-    private void ExportCSVForSelectedMembers_Click(object sender, RoutedEventArgs e)
+    private void ExportExcelForSelectedMembers_Click(object sender, RoutedEventArgs e)
     {
-        mainController.ExportCSVForSelectedMembers_Click(selectedMembers);
+        mainController.ExportExcelForSelectedMembers_Click(selectedMembers);
     }
 
     /// <summary>

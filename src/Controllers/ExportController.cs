@@ -14,8 +14,8 @@ using System.Text.RegularExpressions;
 namespace Registry_Management.Controllers
 {
     /// <summary>
-    /// Drives the Excel and CSV exports through a shared ExportContext whose strategy is set by the
-    /// caller before each export.
+    /// Drives the print and selected-member exports through a shared ExportContext whose strategy
+    /// is set by the caller before each export.
     /// </summary>
     class ExportController
     {
@@ -146,8 +146,8 @@ namespace Registry_Management.Controllers
             exportContext.SetStrategy(
                     new ExcelExportStrategy()
             );
-            // The strategy is replaced on every Excel export, because the CSV path puts a
-            // different strategy into the same context.
+            // The strategy is replaced on every Excel export, because the selected-member export
+            // puts a different strategy into the same context.
             exportContext.Export(filteredMembers, printParameters);
         }
 
@@ -155,11 +155,11 @@ namespace Registry_Management.Controllers
 
         /// <summary>
         /// Writes through whatever strategy is already set on the context; the caller must set it
-        /// first, as the CSV button handler does.
+        /// first, as ExportExcelForSelectedMembers_Click does.
         /// </summary>
-        public void ExportToCSV(List<Member> selectedMembers)
+        public void ExportSelectedToExcel(List<Member> selectedMembers)
         {
-            // Define printParameters for CSV export
+            // Define printParameters for the selected-member export
             List<string> printParameters = new List<string>
             {
 

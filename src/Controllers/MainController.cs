@@ -66,10 +66,9 @@ namespace Registry_Management.Controllers
         }
 
         /// <summary>
-        /// Despite the name, the dialog filters for .xlsx files; any error in reading is shown as
-        /// one message.
+        /// The dialog filters for .xlsx files; any error in reading is shown as one message.
         /// </summary>
-        public void AddFromCSVButton_OnClick()
+        public void AddFromExcelButton_OnClick()
         {
             try
             {
@@ -95,13 +94,13 @@ namespace Registry_Management.Controllers
         }
 
 
-        public void ExportCSVForSelectedMembers_Click(List<Member> selectedMembers)
+        public void ExportExcelForSelectedMembers_Click(List<Member> selectedMembers)
         {
-            // Export the selected members to CSV using the export controller
+            // Export the selected members to Excel using the export controller
             exportContext.SetStrategy(
                 new FileExportStrategy());
 
-            exportController.ExportToCSV(selectedMembers);
+            exportController.ExportSelectedToExcel(selectedMembers);
         }
 
 
