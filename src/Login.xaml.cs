@@ -146,47 +146,40 @@ public partial class Login : Window
     {
         if (!_connectivityChecker.IsConnectedToInternet())
         {
-            MessageBox.Show($"Δεν υπάρχει διαθέσιμη σύνδεση στο διαδίκτυο. Ελέγξτε τη σύνδεση σας και δοκιμάστε ξανά.");
+            MessageBox.Show("Δεν υπάρχει διαθέσιμη σύνδεση στο διαδίκτυο. Ελέγξτε τη σύνδεση σας και δοκιμάστε ξανά.");
             return false;
         }
-        try
-        {
-            // Create the POST request content
-            var content = new FormUrlEncodedContent(new Dictionary<string, string>
-                    {
-                        { "email", username },
-                        { "password", password }
-                    });
-            // Accepts the server certificate only when .NET reports no SSL policy errors.
-            var handler = new HttpClientHandler()
-            {
-                ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) =>
+        // Create the POST request content
+        var content = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
-                    return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
-                }
-            };
-            // Create an HttpClient
-            using HttpClient client = new HttpClient(handler);
-            client.BaseAddress = new Uri(Properties.Settings.Default.server);
-            // Send POST request
-            HttpResponseMessage response = await client.PostAsync(Properties.Settings.Default.login_end_point, content);
-            string responseBody = await response.Content.ReadAsStringAsync();
-
-            // Only a success status code counts as a valid login; the response body is read but
-            // not checked.
-            if (response.IsSuccessStatusCode)
-            {
-                // Credentials are handed to Repository here, before the main window creates
-                // anything that relies on them.
-                Repository.SetCredentials(username, password);
-                return true;
-            }
-            return false;
-        }
-        catch (Exception)
+                    { "email", username },
+                    { "password", password }
+                });
+        // Accepts the server certificate only when .NET reports no SSL policy errors.
+        var handler = new HttpClientHandler()
         {
-            throw;
+            ServerCertificateCustomValidationCallback = (sender, cert, chain, sslPolicyErrors) =>
+            {
+                return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
+            }
+        };
+        // Create an HttpClient
+        using HttpClient client = new HttpClient(handler);
+        client.BaseAddress = new Uri(Properties.Settings.Default.server);
+        // Send POST request
+        HttpResponseMessage response = await client.PostAsync(Properties.Settings.Default.login_end_point, content);
+        string responseBody = await response.Content.ReadAsStringAsync();
+
+        // Only a success status code counts as a valid login; the response body is read but
+        // not checked.
+        if (response.IsSuccessStatusCode)
+        {
+            // Credentials are handed to Repository here, before the main window creates
+            // anything that relies on them.
+            Repository.SetCredentials(username, password);
+            return true;
         }
+        return false;
     }
 
     private void TextBlock_MouseDown(object sender, MouseButtonEventArgs e)

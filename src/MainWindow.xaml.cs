@@ -80,11 +80,9 @@ public partial class MainWindow : Window
                 List<int> memberNumbers = new List<int>();
                 // Uses the grid's row selection, not the checkbox list in selectedMembers that the
                 // other bulk actions use.
-                foreach (var item in membersDataGrid.SelectedItems)
+                foreach (Member member in membersDataGrid.SelectedItems)
                 {
-                    var member = (Member)item;
-                    var memberNumber = member.MemberNumber;
-                    memberNumbers.Add(memberNumber);
+                    memberNumbers.Add(member.MemberNumber);
                 }
                 var result = await Repository.Instance.UpdateMultipleMembersStatusAsync(memberNumbers, newStatus);
                 if (result)
@@ -225,7 +223,6 @@ public partial class MainWindow : Window
             UpdateMultipleMembers.Visibility = Visibility.Visible;
             UpdateSelectedMembersTelephoneCountryCode.Visibility = Visibility.Visible;
             ExportSelectedMemberToExcelButton.Visibility = Visibility.Visible;
-            UpdateMultipleMembers.Visibility = Visibility.Visible;
         }
     }
 
@@ -297,11 +294,9 @@ public partial class MainWindow : Window
             // values the server expects.
             var newStatus = comboBoxItem.Content.ToString();
             List<int> memberNumbers = new List<int>();
-            foreach (var item in selectedMembers)
+            foreach (var member in selectedMembers)
             {
-                var member = item;
-                var memberNumber = member.MemberNumber;
-                memberNumbers.Add(memberNumber);
+                memberNumbers.Add(member.MemberNumber);
             }
 
             var confirmation = MessageBox.Show(
@@ -452,11 +447,9 @@ public partial class MainWindow : Window
             if (!string.IsNullOrEmpty(countryCode))
             {
                 List<int> memberNumbers = new List<int>();
-                foreach (var item in selectedMembers)
+                foreach (var member in selectedMembers)
                 {
-                    var member = item;
-                    var memberNumber = member.MemberNumber;
-                    memberNumbers.Add(memberNumber);
+                    memberNumbers.Add(member.MemberNumber);
                 }
 
                 var result =

@@ -38,11 +38,10 @@ namespace Registry_Management
             txtIdentificationDocumentNumber.Text = selectedMember.IdentificationDocumentNumber;
             cmbCompanyEdit.Text = selectedMember.Company;
             txtEmail.Text = selectedMember.Email;
-            txtEmail.Text = selectedMember.Email;
             txtNotes.Text = selectedMember.Notes;
             // Only the exact status text "Ενεργός" ticks the box; any other value, including null,
             // leaves it unticked.
-            chkIsActive.IsChecked = selectedMember.Status == "Ενεργός" ? true : false;
+            chkIsActive.IsChecked = selectedMember.Status == "Ενεργός";
 
             // LoadCompanies is async void and is not awaited, so the constructor returns before
             // the company list arrives and fills in the combo box later.

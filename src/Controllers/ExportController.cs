@@ -36,8 +36,6 @@ namespace Registry_Management.Controllers
         /// </summary>
         public async Task ExportToExcel(List<string> printParameters, string selectedStatus, string sortColumn, List<FieldSelectionWindow.CompanyFilter> companyFilters)
         {
-            members = new List<Member>();
-
             members = await LoadMembersAsync(sortColumn);
 
             // LoadMembersAsync returns null after it has already shown an error, so the export

@@ -117,7 +117,7 @@ namespace Registry_Management.Controllers
 
                 if (selectedMember != null)
                 {
-                    var result = MessageBox.Show("Είστε σίγουροι ότι θέλετε να διαγράψετε το μέλος;", "Διαγραφή Μέλους", MessageBoxButton.YesNo, MessageBoxImage.Warning); ;
+                    var result = MessageBox.Show("Είστε σίγουροι ότι θέλετε να διαγράψετε το μέλος;", "Διαγραφή Μέλους", MessageBoxButton.YesNo, MessageBoxImage.Warning);
 
                     if (result == MessageBoxResult.Yes)
                     {

@@ -398,12 +398,12 @@ namespace Registry_Management.Models
             }
             catch (HttpRequestException e)
             {
-                MessageBox.Show($"Προέκυψε κάποιο σφάλμα");
+                MessageBox.Show("Προέκυψε κάποιο σφάλμα");
                 return false;
             }
             catch (Exception e)
             {
-                MessageBox.Show($"Προέκυψε κάποιο σφάλμα");
+                MessageBox.Show("Προέκυψε κάποιο σφάλμα");
                 return false;
             }
         }
@@ -430,7 +430,7 @@ namespace Registry_Management.Models
             }
             catch (HttpRequestException e)
             {
-                MessageBox.Show($"Προέκυψε κάποιο σφάλμα");
+                MessageBox.Show("Προέκυψε κάποιο σφάλμα");
                 return false;
             }
             catch (Exception e)
@@ -475,7 +475,7 @@ namespace Registry_Management.Models
             }
             catch (HttpRequestException e)
             {
-                MessageBox.Show($"Προέκυψε κάποιο σφάλμα");
+                MessageBox.Show("Προέκυψε κάποιο σφάλμα");
                 return false;
             }
             catch (Exception e)
